@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class Explosion : MonoBehaviour {
+    string FxName;
+    
+    public void Awake()
+    {
+        // The frame number becomes part of the name, so Update can find the light as a child path.
+        this.name = "FxExplo" + Time.frameCount;
+        FxName = this.name;
+    }
+
+    public void Main() {
+    }
+
+    public void Update() {
+        GameObject.Find(FxName + "/ExploLight").light.range -= 6.5f * Time.deltaTime;
+        // The light range drops 6.5 units per second until the object is destroyed.
+        Destroy(this.gameObject, 5);
+    }
+}
