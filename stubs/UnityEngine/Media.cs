@@ -1,0 +1,76 @@
+// Stand-in for the Unity engine, not the engine itself: audio that prints what plays, and blank
+// placeholders for textures, materials, shaders, lights, renderers and text meshes.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length;
+		public AudioClip(string name, float length = 1) { this.name = name; this.length = length; }
+	}
+
+	/// <summary>Playing until the clip's length has passed, unless it loops. Each Play is printed.</summary>
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1;
+		public bool mute;
+		public bool loop;
+		bool playing;
+		float end;
+
+		public bool isPlaying => playing && clip && (loop || Time.time < end);
+
+		public void Play()
+		{
+			playing = clip;
+			end = Time.time + (clip ? clip.length : 0);
+			Engine.Write($"[sound] {(clip ? clip.name : "no clip")} on {name}{(mute || volume == 0 ? " (silent)" : loop ? " (loop)" : "")}");
+		}
+
+		public void Stop() => playing = false;
+	}
+
+	public class Texture : Object
+	{
+		public Texture(string name) { this.name = name; }
+	}
+
+	public class Texture2D : Texture
+	{
+		public Texture2D(string name) : base(name) { }
+	}
+
+	public class Shader : Object
+	{
+		public static Shader Find(string name) => new Shader { name = name };
+	}
+
+	public class Material : Object
+	{
+		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+		public Shader shader;
+		public Color color = Color.white;
+		public Vector2 mainTextureScale = new Vector2(1, 1);
+		public Vector2 mainTextureOffset;
+		public void SetTexture(string propertyName, Texture texture) => textures[propertyName] = texture;
+		public Texture GetTexture(string propertyName) => textures.GetValueOrDefault(propertyName);
+	}
+
+	public class Renderer : Component
+	{
+		Material own;
+		public Material material { get => own ??= new Material { name = name }; set => own = value; }
+	}
+
+	public class Light : Behaviour
+	{
+		public float range = 10;
+	}
+
+	public class TextMesh : Component
+	{
+		public string text;
+	}
+}
