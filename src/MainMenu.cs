@@ -126,6 +126,10 @@ public class MainMenu : MonoBehaviour {
 		defines.adsOrder++;
 	}
 
+	void OnDestroy () {
+		removeEvents ();
+	}
+
 	void removeEvents () { 
 		GPGManager.authenticationSucceededEvent -= authenticationSucceeded;
 		GPGManager.authenticationFailedEvent -= authenticationFailed;
@@ -323,7 +327,7 @@ public class MainMenu : MonoBehaviour {
 
 		if(GUI.Button(new Rect(settingsRect.width/2-310*sizeX ,230*sizeY ,300*sizeX,100*sizeY),string.Empty, getANewCarStyle)){
 			playClick = true;
-			Application.LoadLevel("Shop_cars");
+			Application.LoadLevel("Shop_Cars");
 		}
 		if(GUI.Button(new Rect(settingsRect.width/2+10*sizeX ,230*sizeY ,300*sizeX,100*sizeY),string.Empty, getAllcarsStyle)){
 			playClick = true;

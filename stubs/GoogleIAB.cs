@@ -1,5 +1,6 @@
 // Stand-in for the Google Play billing plugin, not the real service: called members only. It
-// answers unpaid: every purchase fails, unless a test's own call put the product in paidForTest.
+// answers in the next frame, as the store would, and unpaid: every purchase fails, unless a test's
+// own call put the product in paidForTest.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,10 +24,10 @@ public static class GoogleIABManager
 	public static event Action<GooglePurchase> purchaseSucceededEvent;
 	public static event Action<string> purchaseFailedEvent;
 
-	internal static void billingSupported() => billingSupportedEvent?.Invoke();
-	internal static void queryInventorySucceeded(List<GooglePurchase> p, List<GoogleSkuInfo> s) => queryInventorySucceededEvent?.Invoke(p, s);
-	internal static void purchaseSucceeded(GooglePurchase p) => purchaseSucceededEvent?.Invoke(p);
-	internal static void purchaseFailed(string error) => purchaseFailedEvent?.Invoke(error);
+	internal static void billingSupported() => Engine.Later(() => billingSupportedEvent?.Invoke());
+	internal static void queryInventorySucceeded(List<GooglePurchase> p, List<GoogleSkuInfo> s) => Engine.Later(() => queryInventorySucceededEvent?.Invoke(p, s));
+	internal static void purchaseSucceeded(GooglePurchase p) => Engine.Later(() => purchaseSucceededEvent?.Invoke(p));
+	internal static void purchaseFailed(string error) => Engine.Later(() => purchaseFailedEvent?.Invoke(error));
 }
 
 public static class GoogleIAB

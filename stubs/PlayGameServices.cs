@@ -1,5 +1,5 @@
 // Stand-in for the Google Play game services sign-in plugin, not the real service: called members
-// only. authenticate signs in at once; the leaderboards are printed, not shown.
+// only. authenticate signs in and answers in the next frame; the leaderboards are printed, not shown.
 using System;
 using UnityEngine;
 
@@ -8,7 +8,7 @@ public static class GPGManager
 	public static event Action<string> authenticationSucceededEvent;
 	public static event Action<string> authenticationFailedEvent;
 
-	internal static void authenticationSucceeded(string id) => authenticationSucceededEvent?.Invoke(id);
+	internal static void authenticationSucceeded(string id) => Engine.Later(() => authenticationSucceededEvent?.Invoke(id));
 }
 
 public static class PlayGameServices

@@ -16,12 +16,15 @@ namespace UnityEngine
 		static readonly Dictionary<Object, float> doomed = new Dictionary<Object, float>(ReferenceEqualityComparer.Instance);
 		static readonly HashSet<GameObject> seen = new HashSet<GameObject>(ReferenceEqualityComparer.Instance);
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		static readonly List<Action> later = new List<Action>();
 		static bool building;
 		internal static string next;
 
 		/// <summary>All that the engine and the game printed, line by line.</summary>
 		public static readonly List<string> log = new List<string>();
 		public static string scene { get; private set; }
+		/// <summary>The live objects, active or not.</summary>
+		public static IReadOnlyList<GameObject> all => objects;
 
 		public static void Write(string line)
 		{
@@ -70,9 +73,16 @@ namespace UnityEngine
 					Wake(g);
 		}
 
+		/// <summary>Runs an action at the start of the next frame, as a plugin's answer would come.</summary>
+		public static void Later(Action action) => later.Add(action);
+
 		/// <summary>One frame of 1/60 s.</summary>
 		public static void Frame()
 		{
+			Action[] now = later.ToArray();
+			later.Clear();
+			foreach (Action a in now)
+				a();
 			Time.frameCount++;
 			Time.deltaTime = 1 / 60f;
 			Time.time += Time.deltaTime;

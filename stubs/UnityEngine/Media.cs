@@ -15,9 +15,19 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool mute;
 		public bool loop;
-		bool playing;
+		bool playing, muted;
+
+		public bool mute
+		{
+			get => muted;
+			set
+			{
+				if (isPlaying && value != muted)
+					Engine.Write($"[sound] {clip.name} on {name} {(value ? "muted" : "unmuted")}");
+				muted = value;
+			}
+		}
 		float end;
 
 		public bool isPlaying => playing && clip && (loop || Time.time < end);
