@@ -10,6 +10,7 @@ Scenes.Register();
 PlayerPrefs.file = "game.prefs";
 Engine.Load(args.Length > 0 ? args[0] : "MainMenu");
 string line;
+bool saveMe = false;
 while ((line = Console.ReadLine()) != null)
 {
 	string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -43,7 +44,7 @@ while ((line = Console.ReadLine()) != null)
 				Console.WriteLine(d);
 			break;
 		case "find":
-			GameObject g = Engine.all.FirstOrDefault(o => o.name == w[1]);
+			GameObject g = Engine.all.FirstOrDefault(o => o.name.StartsWith(w[1]));
 			Console.WriteLine(g ? $"{g.name} at {g.transform.position} rotation {g.transform.eulerAngles} {(g.activeInHierarchy ? "active" : "inactive")}" : w[1] + " not found");
 			break;
 		case "prefs":
@@ -59,4 +60,8 @@ while ((line = Console.ReadLine()) != null)
 			Console.WriteLine("commands: run N, click X Y, touch, swipe DX DY, tilt X Y Z, screen, find NAME, prefs, load NAME, quit");
 			break;
 	}
+	// The save-me screen is not among the scripts: the host tells when the race asks for it.
+	if (defines.showSaveScreen && !saveMe)
+		Console.WriteLine("[save-me screen asked for]");
+	saveMe = defines.showSaveScreen;
 }

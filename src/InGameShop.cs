@@ -7,10 +7,25 @@ public class InGameShop : MonoBehaviour
 	void Start()
 	{
 		productIdentifiers = new string[]{"StreetTempleRun_Cars", "StreetTempleRun_CheckPoint", "StreetTempleRun_NoAds"};
+		GoogleIABManager.purchaseSucceededEvent += purchaseSucceeded;
+	}
+	
+	void OnDestroy()
+	{
+		GoogleIABManager.purchaseSucceededEvent -= purchaseSucceeded;
+	}
+	
+	void purchaseSucceeded(GooglePurchase purchase)
+	{
+		PlayerPrefs.SetString ("produsBought", purchase.productId);
 	}
 	
 	void findProductAndBuy(int index)
 	{
+		defines.checkBuyAllCars |= index == 0;
+		defines.checkBuyCheckPoint |= index == 1;
+		defines.checkBuyNoAds |= index == 2;
+		GoogleIAB.purchaseProduct(productIdentifiers[index]);
 	}
 	
 	void Update()

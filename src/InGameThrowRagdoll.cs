@@ -9,7 +9,7 @@ public class InGameThrowRagdoll : MonoBehaviour
 	{
 		GameObject mainBoneGO = GameObject.Find ("Bip01");
 		mainBone = mainBoneGO.GetComponent<Rigidbody>();
-		transform.position = new Vector3 (-0.7f, 8.5f, Random.Range (-1.5f, 1.5f));
+		transform.localPosition = new Vector3 (-0.7f, 8.5f, Random.Range (-1.5f, 1.5f));
 	
 		switch (Player.angleOfCar)
 		{

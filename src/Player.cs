@@ -151,6 +151,7 @@ public class Player : MonoBehaviour {
 			defines.showSwipeTutorial = false;
 		}
 		numberOfTurns = 0;
+		defines.playStartVoiceOver = true;
 	}
 	IEnumerator waitToShowSaveme(){
 		yield return new WaitForSeconds(3.0f);
@@ -164,10 +165,10 @@ public class Player : MonoBehaviour {
 		if(defines.showSaveScreen || defines.ragdollTransform ) return;
 
 		if(other.gameObject.name ==  "BeginInter"){
-			defines.inIntersection = true;
+			defines.playerIsInIntersection = true;
 		}
 		if(other.gameObject.name ==  "EndInter"){
-			defines.inIntersection = false;
+			defines.playerIsInIntersection = false;
 
 		}
 		if(other.gameObject.name ==  "GameOver"){

@@ -272,6 +272,9 @@ public class RoadGenerator : MonoBehaviour {
 		if(unUsedCoins.Count > 0){//Possibilidade de spawn de coins na estrada
 			AddCoinsToRoad(lastRoad);
 		}
+		if(unusedRoadObjects.Count > 0){
+			AddObjectsToRoad(lastRoad);
+		}
 		objectsInRoad.Enqueue(lastObj);
 		
 		// Each tile records the covered distance at its end; for example, the third road of length

@@ -102,6 +102,7 @@ namespace UnityEngine
 			GUI.drawn.Clear();
 			Each("OnGUI");
 			GUI.click = null;
+			AudioSource.Heard();
 			Input.touches = new Touch[0];
 			foreach (var d in doomed.Where(d => d.Value <= Time.time + 1e-4f).ToArray())
 			{
@@ -127,21 +128,18 @@ namespace UnityEngine
 
 		static bool Live(MonoBehaviour m) => m.alive && m.awoken && m.enabled && m.gameObject.activeInHierarchy;
 
-		// Start runs before a behaviour's first call of the frame.
+		// Start runs on all new behaviours before any of them gets the call.
 		static void Each(string method)
 		{
 			foreach (MonoBehaviour m in Behaviours())
-			{
-				if (!Live(m))
-					continue;
-				if (!m.started)
+				if (Live(m) && !m.started)
 				{
 					m.started = true;
 					Send(m, "Start");
 				}
-				if (Live(m))
+			foreach (MonoBehaviour m in Behaviours())
+				if (Live(m) && m.started)
 					Send(m, method);
-			}
 		}
 
 		internal static void Send(MonoBehaviour m, string name, params object[] args)

@@ -10,13 +10,27 @@ namespace UnityEngine
 		public AudioClip(string name, float length = 1) { this.name = name; this.length = length; }
 	}
 
-	/// <summary>Playing until the clip's length has passed, unless it loops. Each Play is printed.</summary>
+	/// <summary>
+	/// Playing until the clip's length has passed, unless it loops. Each Play is printed at the end of
+	/// the frame, unless the sound was stopped within that frame and so was never heard; so is a stop.
+	/// </summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1;
 		public bool loop;
 		bool playing, muted;
+		float level = 1;
+
+		public float volume
+		{
+			get => level;
+			set
+			{
+				if (isPlaying && value == 0 != (level == 0))
+					Engine.Write($"[sound] {clip.name} on {name} {(value == 0 ? "silenced" : "heard again")}");
+				level = value;
+			}
+		}
 
 		public bool mute
 		{
@@ -36,10 +50,26 @@ namespace UnityEngine
 		{
 			playing = clip;
 			end = Time.time + (clip ? clip.length : 0);
-			Engine.Write($"[sound] {(clip ? clip.name : "no clip")} on {name}{(mute || volume == 0 ? " (silent)" : loop ? " (loop)" : "")}");
+			if (!played.Contains(this))
+				played.Add(this);
 		}
 
-		public void Stop() => playing = false;
+		internal static readonly List<AudioSource> played = new List<AudioSource>();
+
+		internal static void Heard()
+		{
+			foreach (AudioSource s in played)
+				if (s.alive && s.isPlaying)
+					Engine.Write($"[sound] {s.clip.name} on {s.name}{(s.mute || s.volume == 0 ? " (silent)" : s.loop ? " (loop)" : "")}");
+			played.Clear();
+		}
+
+		public void Stop()
+		{
+			if (isPlaying && !played.Contains(this))
+				Engine.Write($"[sound] {clip.name} on {name} stopped");
+			playing = false;
+		}
 	}
 
 	public class Texture : Object
