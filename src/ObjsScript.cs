@@ -94,7 +94,7 @@ public class ObjsScript : MonoBehaviour
 
 			m_transform.Rotate(x_rot *Time.deltaTime , y_rot *Time.deltaTime, z_rot *Time.deltaTime );
 
-			if( h_pos == endPos){
+			if( t >= 1){
 				animate = false;
 				m_transform.localRotation = initialRotation;
 				m_transform.localPosition= initialLocalPosition;
