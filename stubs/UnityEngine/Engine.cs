@@ -267,7 +267,6 @@ namespace UnityEngine
 
 		public static string file
 		{
-			get => path;
 			set
 			{
 				path = value;

@@ -46,7 +46,7 @@ namespace UnityEngine
 		public static Vector3 Cross(Vector3 a, Vector3 b) => N.Vector3.Cross(a, b);
 		public static implicit operator N.Vector3(Vector3 v) => new N.Vector3(v.x, v.y, v.z);
 		public static implicit operator Vector3(N.Vector3 v) => new Vector3(v.X, v.Y, v.Z);
-		public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
+		public override string ToString() => $"({x + 0f:0.00}, {y + 0f:0.00}, {z + 0f:0.00})";
 	}
 
 	public struct Quaternion

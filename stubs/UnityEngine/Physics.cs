@@ -97,7 +97,7 @@ namespace UnityEngine
 		static void Tell(Collider to, Collider other)
 		{
 			if (to.alive && to.gameObject.activeInHierarchy)
-				foreach (MonoBehaviour m in to.gameObject.components.OfType<MonoBehaviour>().Where(m => m.awoken && m.alive).ToArray())
+				foreach (MonoBehaviour m in to.gameObject.components.OfType<MonoBehaviour>().Where(m => m.awoken && m.alive && m.enabled).ToArray())
 					Engine.Send(m, "OnTriggerEnter", other);
 		}
 
