@@ -235,6 +235,11 @@ public class RaceTests
 		Transform police = Named("PoliceCar").transform;
 		Assert.InRange(police.position.z - CarAt.z, 10, 14);
 		Assert.True(Logged("on policeSirenSource (loop)"));
+		Material lights = police.GetComponent<PoliceCarScript>().lightsMaterial;
+		var shown = new System.Collections.Generic.HashSet<string>();
+		for (int i = 0; i < 20; i++, Engine.Frame())
+			shown.Add(lights.GetTexture("_MainTex").name);
+		Assert.Equal(new[] { "blueLight", "redLight" }, shown.Order());
 
 		traffic.transform.position = CarAt + new Vector3(0, 0, -3);
 		Engine.Run(3);

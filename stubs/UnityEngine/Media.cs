@@ -95,6 +95,7 @@ namespace UnityEngine
 		public Vector2 mainTextureScale = new Vector2(1, 1);
 		public Vector2 mainTextureOffset;
 		public void SetTexture(string propertyName, Texture texture) => textures[propertyName] = texture;
+		public Texture GetTexture(string propertyName) => textures.GetValueOrDefault(propertyName);
 	}
 
 	public class Renderer : Component
