@@ -109,8 +109,5 @@ namespace UnityEngine
 		public float range = 10;
 	}
 
-	public class TextMesh : Component
-	{
-		public string text;
-	}
+	public class TextMesh : Component { }
 }

@@ -156,8 +156,6 @@ namespace UnityEngine
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		internal override bool alive => !destroyed && gameObject.alive;
 		public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-		public Component GetComponent(string type) => gameObject.GetComponent(type);
-		public Light light => gameObject.light;
 		public Renderer renderer => gameObject.renderer;
 		public Rigidbody rigidbody => gameObject.rigidbody;
 	}

@@ -46,8 +46,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public float distance;
-		public Vector3 point;
-		public Collider collider;
 	}
 
 	public static class Physics
@@ -128,7 +126,7 @@ namespace UnityEngine
 				if (near <= far && (!found || near < hit.distance))
 				{
 					found = true;
-					hit = new RaycastHit { distance = near, point = origin + dir * near, collider = c };
+					hit = new RaycastHit { distance = near };
 				}
 			}
 			return found;
