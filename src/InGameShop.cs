@@ -22,9 +22,12 @@ public class InGameShop : MonoBehaviour
 	
 	void findProductAndBuy(int index)
 	{
-		defines.checkBuyAllCars |= index == 0;
-		defines.checkBuyCheckPoint |= index == 1;
-		defines.checkBuyNoAds |= index == 2;
+		if (index == 0)
+			defines.checkBuyAllCars = true;
+		if (index == 1)
+			defines.checkBuyCheckPoint = true;
+		if (index == 2)
+			defines.checkBuyNoAds = true;
 		GoogleIAB.purchaseProduct(productIdentifiers[index]);
 	}
 	
