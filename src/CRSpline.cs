@@ -10,7 +10,7 @@ public class CRSpline : MonoBehaviour
     private Transform m_transform;
 
     /// <summary>
-    /// Number of line pieces used to draw the curve, separate from the 40 cached samples.
+    /// Number of line pieces used to draw the curve, separate from the cached samples.
     /// </summary>
     private int numSections = 60;
     public bool renderFirstLast = false;
@@ -37,8 +37,10 @@ public class CRSpline : MonoBehaviour
             return;
         // The cache is rebuilt every frame, so moved waypoints show up at once.
         BuildCache(40);
+        if (!renderInGameView)
+            return;
         Vector3 prev = InterpCached(0);
-        for (int i = 0; i < numSections; i++)
+        for (int i = 0; i <= numSections; i++)
         {
             float t = (((float)i) / ((float)numSections));
             Vector3 next = InterpCached(t);
@@ -58,7 +60,7 @@ public class CRSpline : MonoBehaviour
         }
         BuildCache(40);
         Vector3 prev = InterpCached(0);
-        for (int i = 0; i < numSections; i++)
+        for (int i = 0; i <= numSections; i++)
         {
             float t = (((float)i) / ((float)numSections));
             Vector3 next = InterpCached(t);
@@ -78,11 +80,11 @@ public class CRSpline : MonoBehaviour
         pts[0] = pts[1];
         pts[pts.Length - 1] = pts[pts.Length - 2];
 
-        cacheVal = new Vector3[numSegments];
-        cacheIx = new float[numSegments];
-        for (int i = 0; i < numSegments; i++)
+        cacheVal = new Vector3[numSegments + 1];
+        cacheIx = new float[numSegments + 1];
+        for (int i = 0; i <= numSegments; i++)
         {
-            // Samples run from 0 to (n-1)/n, so t = 1 is never cached.
+            // Samples run from 0 to 1, so the last one is the last waypoint.
             float t = ((float)i) / ((float)numSegments);
             Vector3 val = Interp(t);
             cacheIx[i] = t;

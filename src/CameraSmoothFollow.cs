@@ -245,7 +245,7 @@ public class CameraSmoothFollow : MonoBehaviour
             if (target.rigidbody)
                 m_transform.LookAt(target.rigidbody.worldCenterOfMass + Vector3.up * height * targetHeightRatio);
             else
-                m_transform.LookAt(target.position + Vector3.forward * height * targetHeightRatio);
+                m_transform.LookAt(target.position + Vector3.up * height * targetHeightRatio);
         }
         else
         {

@@ -5,7 +5,7 @@ public class Explosion : MonoBehaviour {
     
     public void Awake()
     {
-        // The frame number becomes part of the name, so Update can find the light as a child path.
+        // The frame number becomes part of the name.
         this.name = "FxExplo" + Time.frameCount;
         FxName = this.name;
     }
@@ -14,7 +14,7 @@ public class Explosion : MonoBehaviour {
     }
 
     public void Update() {
-        GameObject.Find(FxName + "/ExploLight").light.range -= 6.5f * Time.deltaTime;
+        transform.Find("ExploLight").light.range -= 6.5f * Time.deltaTime;
         // The light range drops 6.5 units per second until the object is destroyed.
         Destroy(this.gameObject, 5);
     }

@@ -7,12 +7,12 @@ public class Explosion2 : MonoBehaviour
 
     public void Awake()
     {
-        // The frame number becomes part of the name, so Update can find the light as a child path.
+        // The frame number becomes part of the name.
         this.name = "FxExplo" + Time.frameCount;
         FxName = this.name;
         // The int overload of Random.Range excludes its maximum, so the yaw is a whole degree from
         // 0 to 359.
-        GameObject.Find(FxName).transform.eulerAngles = new Vector3(0, UnityEngine.Random.Range(0,360),0);
+        transform.eulerAngles = new Vector3(0, UnityEngine.Random.Range(0,360),0);
     }
 
     public void Main()
@@ -21,7 +21,7 @@ public class Explosion2 : MonoBehaviour
 
     public void Update()
     {
-        GameObject.Find(FxName + "/ExploLight").light.range -= 6.5f * Time.deltaTime;
+        transform.Find("ExploLight").light.range -= 6.5f * Time.deltaTime;
         Destroy(this.gameObject, 5);
     }
 }

@@ -33,7 +33,7 @@ public class ObjsScript : MonoBehaviour
 		roadSize = defines.objsRoadSize;
 		animate = false;
 		initialLocalPosition = m_transform.localPosition;
-		number = new System.Random();
+		number = new System.Random(UnityEngine.Random.Range(0, int.MaxValue));
 		x_rot = number.Next()%(maxRotationSpeed - minRotationSpeed)+ minRotationSpeed;
 		y_rot = number.Next()%(maxRotationSpeed - minRotationSpeed)+ minRotationSpeed;
 		z_rot = number.Next()%(maxRotationSpeed - minRotationSpeed)+ minRotationSpeed;

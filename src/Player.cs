@@ -256,7 +256,7 @@ public class Player : MonoBehaviour {
 				defines.destroyRagdoll = false;
 				GameOver();
 			}
-			if(!defines.policeActive) {
+			else {
 				defines.policeOnScreen = true;
 			}
 			defines.playCarHitTrafficClip = true;

@@ -64,6 +64,7 @@ public class PoliceCarScript : MonoBehaviour {
 					savedAngle = myAngle - 90;
 				else
 					savedAngle = myAngle + 90;
+				myAngle = savedAngle;
 			}	
 		}
 	}

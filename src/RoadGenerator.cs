@@ -79,7 +79,7 @@ public class RoadGenerator : MonoBehaviour {
 	int countInters;
 
 	void Awake(){
-		changeEnvironmentTime = Time.time;
+		changeEnvironmentTime = 0;
 		Reset();
 	}
 	/// <summary>
@@ -204,9 +204,8 @@ public class RoadGenerator : MonoBehaviour {
 		}
 	}
 	private void AddCoinsToRoad(RoadTile road){
-		// The random int is compared against a float, so the chance of skipping depends on both
-		// the pool size and ChanceToSpawnCoins.
-		if(Random.Range(0, unUsedCoins.Count) < (1 - ChanceToSpawnCoins))//Tem de ficar antes do porque nem sempre vai ter mesmo o mesmo numero de pickups
+		// Coins are skipped with a chance of 1 - ChanceToSpawnCoins.
+		if(Random.Range(0f, 1f) < (1 - ChanceToSpawnCoins))//Tem de ficar antes do porque nem sempre vai ter mesmo o mesmo numero de pickups
 			return;
 		
 		int rand = Random.Range(0, unUsedCoins.Count);
@@ -290,9 +289,9 @@ public class RoadGenerator : MonoBehaviour {
 	}
 	
 	private void checkIntersectionAngle(){
-		// Mirroring negative angles keeps them positive, so -90 becomes 90, not 270.
+		// A full turn is added to negative angles, so -90 becomes 270.
 		if(defines.intersectionAngle < 0){//Fix bug no angulo de zero a negativo
-			defines.intersectionAngle *= -1;
+			defines.intersectionAngle += 360;
 		}
 		if(defines.intersectionAngle > 360){
 			defines.intersectionAngle %= 360;

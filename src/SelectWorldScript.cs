@@ -87,6 +87,7 @@ public class SelectWorldScript:MonoBehaviour {
 			if (GUI.Button (new Rect (10 * sizeX, Screen.height - 110 * sizeY, 100 * sizeX, 50 * sizeY), "Prev")) {
 				ocluzion = true;
 				prev = true;
+				next = false;
 				changeWorld = true;
 				ocluzionPlane.SetActive(true);
 				startOcluzionTime = Time.time;
@@ -96,6 +97,7 @@ public class SelectWorldScript:MonoBehaviour {
 		if (GUI.Button(new Rect(Screen.width - 110*sizeX , Screen.height - 110*sizeY , 100 * sizeX , 50 * sizeY) , "Next")) {
 				ocluzion = true;
 				next = true;
+				prev = false;
 				changeWorld = true;
 				ocluzionPlane.SetActive(true);
 				startOcluzionTime = Time.time;

@@ -238,7 +238,7 @@ public class TrafficCarsController : MonoBehaviour {
 		
 		unUsedCarsS[carIndex].transform.position = traffPos;
 		
-		if (RoadGenerator.usedInters.Peek().hasLeft) {
+		if (RoadGenerator.usedInters.Peek().hasLeft && !RoadGenerator.usedInters.Peek().hasRight) {
 			unUsedCarsS[carIndex].transform.rotation = Quaternion.Euler (0, correctAngle((int)Player.angleOfCar - 180), 0);
 		} else {
 			unUsedCarsS[carIndex].transform.rotation = Quaternion.Euler (0, correctAngle((int)Player.angleOfCar), 0);

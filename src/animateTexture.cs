@@ -61,11 +61,11 @@ public class AnimateTexture : MonoBehaviour
         // Shows one tile of the TilesX by TilesY sheet; a 4 by 2 sheet shows a quarter of the
         // width and half the height.
         renderer.material.mainTextureScale = new Vector2(1.0f / TilesX, 1.0f / TilesY);
-        StartCoroutine(ChangeOffSet());
-
         // The starting column falls between 0 and TilesX - 2, so TilesX must be at least 2 or the
         // modulo divides by zero.
         startOffset = number.Next() % (TilesX - 1);
+        StopAllCoroutines();
+        StartCoroutine(ChangeOffSet());
 
         m_transform.localScale = new Vector3(initialSize, 0.5f, initialSize);
         auxSize = initialSize;

@@ -66,6 +66,11 @@ public class RaceTests
 		Assert.Single(RoadGenerator.usedInters);
 		Assert.Contains(Engine.all, g => g.name.StartsWith("CoinRow") && g.transform.parent);
 		Assert.Contains(Engine.all, g => g.name.StartsWith("Objs") && g.transform.parent);
+
+		Named("RoadGenerator").GetComponent<RoadGenerator>().ChanceToSpawnCoins = 0;
+		var placed = Engine.all.Where(g => g.name.StartsWith("CoinRow") && g.transform.parent).ToList();
+		Engine.Run(600);
+		Assert.All(Engine.all.Where(g => g.name.StartsWith("CoinRow") && g.transform.parent), g => Assert.Contains(g, placed));
 	}
 
 	[Fact]
@@ -107,6 +112,8 @@ public class RaceTests
 	public void TouchAtAJunctionTurnsTheCarAndTheCamera(int side)
 	{
 		Race(side: side);
+		Transform police = Named("PoliceCar").transform;
+		police.GetComponent<PoliceCarScript>().stayOnScreenTime = 1000;
 		RunUntil(() => Arrow);
 		Assert.NotNull(Shown(side > 0 ? "left" : "right"));
 		Touch();
@@ -122,9 +129,13 @@ public class RaceTests
 		Assert.InRange(CarAt.z - Car.centerOfRoadPos.z, -2.75f, 2.75f);
 
 		RunUntil(() => Arrow);
+		police.position = CarAt - new Vector3(6 * side, 0, 0);
 		Touch();
 		RunUntil(() => Player.angleOfCar != 90 - 90 * side && !Car.makeTurn);
 		Assert.Equal(90 - 180 * side, Player.angleOfCar);
+		RunUntil(() => Math.Abs(police.eulerAngles.y - 180) < 1, 600);
+		Assert.All(Engine.all.Where(g => g.name.StartsWith("CoinRow") && g.transform.parent),
+			g => Assert.True(g.transform.TransformDirection(Vector3.forward) == g.transform.parent.TransformDirection(Vector3.forward)));
 	}
 
 	[Fact]
@@ -200,6 +211,21 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TrafficInAJunctionWithBothBranchesDrivesAlongTheRightOne()
+	{
+		Race(side: -1);
+		RoadGenerator.unUsedInters.ForEach(i => i.hasLeft = true);
+		RunUntil(() => defines.playerIsInIntersection);
+		TrafficCarsController.unUsedCarsS.Add(Named("TrafficCar1").GetComponent<ScriptTrafficCars>());
+		Vector3 branch = RoadGenerator.usedInters.Peek().endPoint.position;
+		Func<ScriptTrafficCars> car = () => Engine.all.Select(g => g.GetComponent<ScriptTrafficCars>()).FirstOrDefault(c => c && c.inUse && c.centerOfTheRoad == branch);
+		RunUntil(() => car(), 200);
+		float x = car().transform.position.x;
+		Engine.Run(30);
+		Assert.True(car().transform.position.x < x);
+	}
+
+	[Fact]
 	public void TrafficTurnsAtTheCrossing()
 	{
 		Race(side: 1);
@@ -220,11 +246,10 @@ public class RaceTests
 	[Fact]
 	public void TrafficHitSpinsTheCarCallsThePoliceAndASecondThrowsTheDriverOut()
 	{
-		Race(traffic: true);
-		TrafficCarsController.unUsedCarsS.RemoveRange(1, 4);
+		Race();
 		Engine.Run(700);
 		Assert.False(defines.policeActive);
-		ScriptTrafficCars traffic = TrafficCarsController.unUsedCarsS[0];
+		ScriptTrafficCars traffic = Named("TrafficCar1").GetComponent<ScriptTrafficCars>();
 		traffic.transform.position = CarAt + new Vector3(0, 0, -3);
 		Engine.Run(2);
 		Assert.True(Logged("carHitTrafficClip"));
@@ -243,6 +268,7 @@ public class RaceTests
 
 		traffic.transform.position = CarAt + new Vector3(0, 0, -3);
 		Engine.Run(3);
+		Assert.False(defines.policeOnScreen);
 		Transform body = Named("Bip01").transform;
 		Assert.Equal(body, defines.ragdollTransform);
 		Vector3 camera = Camera.position;

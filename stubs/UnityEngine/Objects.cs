@@ -158,6 +158,7 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
 		public Renderer renderer => gameObject.renderer;
 		public Rigidbody rigidbody => gameObject.rigidbody;
+		public Light light => gameObject.light;
 	}
 
 	public class Behaviour : Component
@@ -202,6 +203,8 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName) =>
 			StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null));
+
+		public void StopAllCoroutines() => routines.Clear();
 	}
 
 	public class Transform : Component
@@ -252,6 +255,8 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
 			return new Vector3(v.x / s.x, v.y / s.y, v.z / s.z);
 		}
+
+		public Transform Find(string name) => children.FirstOrDefault(c => c.name == name);
 
 		public void DetachChildren()
 		{
