@@ -111,10 +111,10 @@ public class PoliceCarScript : MonoBehaviour {
 		if(wheelSpeed > 360)
 			wheelSpeed = 0;
 	}
-	private void interpolateRotation(float aaa){
+	private void interpolateRotation(float angle){
 		// With a factor of 5 * deltaTime, at 60 fps each frame closes about 8% of the gap, so the
 		// turn eases out rather than snapping.
-		m_transform.rotation = Quaternion.Slerp(m_transform.rotation, Quaternion.Euler(0, aaa, 0), 5*Time.deltaTime);
+		m_transform.rotation = Quaternion.Slerp(m_transform.rotation, Quaternion.Euler(0, angle, 0), 5*Time.deltaTime);
 	}
 	private void turnController(){
 		interpolateRotation(savedAngle);

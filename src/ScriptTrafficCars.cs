@@ -27,7 +27,7 @@ public class ScriptTrafficCars:MonoBehaviour
     public int targetLine;
     public int sign;
     private int flickerCount;
-    private int x;
+    private int laneStep;
     private int flickerSign;
     private float startFlicherTime;
     private float savedAngle;
@@ -258,11 +258,11 @@ public class ScriptTrafficCars:MonoBehaviour
 
     }//close calculateLanesAndSign function
 
-    void interpolateRotation(float aaa)
+    void interpolateRotation(float angle)
     {
         // Eases a fraction 3.2 × deltaTime of the way toward the target each frame, so it
         // approaches the target without a fixed end time.
-        m_transform.rotation = Quaternion.Slerp(m_transform.rotation, Quaternion.Euler(0, aaa, 0), 3.2f * Time.deltaTime);
+        m_transform.rotation = Quaternion.Slerp(m_transform.rotation, Quaternion.Euler(0, angle, 0), 3.2f * Time.deltaTime);
     }//close interpolateRotation function
 
     void turnController()
@@ -332,23 +332,23 @@ public class ScriptTrafficCars:MonoBehaviour
             // so targetLine is always exactly one lane away.
             if (currentLine == 1)//if on lane 1 change to lane 2
             {
-                targetLine = (int)2;
+                targetLine = 2;
             }
             if (currentLine == 4)
             {
-                targetLine = (int)3;
+                targetLine = 3;
             }
             if (currentLine == 2 || currentLine == 3)//is on lane 2 or 3 change randomly to one of the middle lines
             {
                 if (Random.Range(0, 2) == 0)
                 {
-                    x = -1;
+                    laneStep = -1;
                 }
                 else
                 {
-                    x = 1;
+                    laneStep = 1;
                 }
-                targetLine = currentLine + x;
+                targetLine = currentLine + laneStep;
             }
             calculateLanesAndSign();
         }

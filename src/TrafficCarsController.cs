@@ -57,9 +57,9 @@ public class TrafficCarsController : MonoBehaviour {
 			unUsedCarsS.Clear ();
 		}
 		
-		for (int lenghtySuite = 0; lenghtySuite < trafficCarsPrefabs.Length; lenghtySuite++) {
+		for (int i = 0; i < trafficCarsPrefabs.Length; i++) {
 			
-			unUsedCarsS.Add (trafficCarsPrefabs[lenghtySuite].GetComponent<ScriptTrafficCars>());
+			unUsedCarsS.Add (trafficCarsPrefabs[i].GetComponent<ScriptTrafficCars>());
 		}
 	}
 	
@@ -68,14 +68,13 @@ public class TrafficCarsController : MonoBehaviour {
 	/// -360 stay negative.
 	/// </summary>
 	int correctAngle (int angle) {
-		int a = angle;
-		if (a < 0) {
-			a += 360;
+		if (angle < 0) {
+			angle += 360;
 		}
-		if (a >= 360) {
-			a %= 360;
+		if (angle >= 360) {
+			angle %= 360;
 		}
-		return a;
+		return angle;
 	}
 	
 	/// <summary>
@@ -89,7 +88,7 @@ public class TrafficCarsController : MonoBehaviour {
 			return false;
 		}
 		
-		playerAngle = correctAngle((int)Player.angleOfCar);
+		playerAngle = correctAngle(Player.angleOfCar);
 		
 		switch ((int)playerAngle) {
 				
@@ -135,32 +134,32 @@ public class TrafficCarsController : MonoBehaviour {
 		int carIndex = Random.Range (0, unUsedCarsS.Count);
 		// Random.Range with ints excludes the upper bound, so lane is 1..4, matching lanePosition.
 		int lane = Random.Range(1, 5);
-		float timerPosition = defines.lanePosition(lane);
+		float lanePosition = defines.lanePosition(lane);
 		Vector3 traffPos = new Vector3();
 		
-		playerAngle = correctAngle((int)Player.angleOfCar);
+		playerAngle = correctAngle(Player.angleOfCar);
 		
 		switch ((int)playerAngle) {
 			case 0:
 				// The lane offset is applied across the direction of travel, around the shared
 				// road centre, so a car spawned 100 units ahead sits in a lane.
-				traffPos = new Vector3(playerTransform.position.x + initialSpawnDistance, 0, timerPosition + defines.centerOfRoads.z);
+				traffPos = new Vector3(playerTransform.position.x + initialSpawnDistance, 0, lanePosition + defines.centerOfRoads.z);
 				unUsedCarsS[carIndex].axis = "z";
 				break;
 				
 			case 90:
 				
-				traffPos = new Vector3(timerPosition + defines.centerOfRoads.x, 0, playerTransform.position.z - initialSpawnDistance);
+				traffPos = new Vector3(lanePosition + defines.centerOfRoads.x, 0, playerTransform.position.z - initialSpawnDistance);
 				unUsedCarsS[carIndex].axis = "x";
 				break;
 				
 			case 180:
-				traffPos = new Vector3(playerTransform.position.x - initialSpawnDistance, 0, timerPosition + defines.centerOfRoads.z);
+				traffPos = new Vector3(playerTransform.position.x - initialSpawnDistance, 0, lanePosition + defines.centerOfRoads.z);
 				unUsedCarsS[carIndex].axis = "z";
 				break;
 				
 			case 270:
-				traffPos = new Vector3(timerPosition + defines.centerOfRoads.x, 0, playerTransform.position.z + initialSpawnDistance);
+				traffPos = new Vector3(lanePosition + defines.centerOfRoads.x, 0, playerTransform.position.z + initialSpawnDistance);
 				unUsedCarsS[carIndex].axis = "x";
 				break;
 		}
@@ -176,7 +175,7 @@ public class TrafficCarsController : MonoBehaviour {
 		unUsedCarsS[carIndex].myAngle = correctAngle((int)(playerAngle - 90));
 		
 		unUsedCarsS[carIndex].transform.position = traffPos;
-		unUsedCarsS[carIndex].transform.rotation = Quaternion.Euler(0, correctAngle((int)Player.angleOfCar - 90), 0);
+		unUsedCarsS[carIndex].transform.rotation = Quaternion.Euler(0, correctAngle(Player.angleOfCar - 90), 0);
 		
 		unUsedCarsS[carIndex].inUse = true;
 		// Removing the car from the pool prevents it from being spawned twice until something adds
@@ -191,11 +190,11 @@ public class TrafficCarsController : MonoBehaviour {
 	/// </summary>
 	void selectCarInInter () {
 		if (RoadGenerator.usedInters.Peek().hasLeft) {
-			playerAngle = correctAngle((int)(Player.angleOfCar - 90));
+			playerAngle = correctAngle(Player.angleOfCar - 90);
 		}
 		
 		if (RoadGenerator.usedInters.Peek().hasRight) {
-			playerAngle = correctAngle((int)(Player.angleOfCar + 90));
+			playerAngle = correctAngle(Player.angleOfCar + 90);
 		}
 		
 		if (unUsedCarsS.Count < 1) {
@@ -204,7 +203,7 @@ public class TrafficCarsController : MonoBehaviour {
 		
 		int carIndex = Random.Range (0, unUsedCarsS.Count);
 		int lane = Random.Range(1, 5);
-		float timerPosition = defines.lanePosition(lane);
+		float lanePosition = defines.lanePosition(lane);
 		
 		Vector3 traffPos = new Vector3();
 		
@@ -212,19 +211,19 @@ public class TrafficCarsController : MonoBehaviour {
 			case 0:
 				// Lanes are offset around the junction's endPoint rather than the straight road's
 				// centre.
-				traffPos = new Vector3(playerTransform.position.x + spawnDistance, 0, timerPosition + RoadGenerator.usedInters.Peek().endPoint.position.z);
+				traffPos = new Vector3(playerTransform.position.x + spawnDistance, 0, lanePosition + RoadGenerator.usedInters.Peek().endPoint.position.z);
 				break;
 				
 			case 90:
-				traffPos = new Vector3(timerPosition + RoadGenerator.usedInters.Peek().endPoint.position.x, 0, playerTransform.position.z - spawnDistance);
+				traffPos = new Vector3(lanePosition + RoadGenerator.usedInters.Peek().endPoint.position.x, 0, playerTransform.position.z - spawnDistance);
 				break;
 				
 			case 180:
-				traffPos = new Vector3(playerTransform.position.x - spawnDistance, 0, timerPosition + RoadGenerator.usedInters.Peek().endPoint.position.z);
+				traffPos = new Vector3(playerTransform.position.x - spawnDistance, 0, lanePosition + RoadGenerator.usedInters.Peek().endPoint.position.z);
 				break;
 				
 			case 270:
-				traffPos = new Vector3(timerPosition + RoadGenerator.usedInters.Peek().endPoint.position.x, 0, playerTransform.position.z + spawnDistance);
+				traffPos = new Vector3(lanePosition + RoadGenerator.usedInters.Peek().endPoint.position.x, 0, playerTransform.position.z + spawnDistance);
 				break;
 		}
 
@@ -239,9 +238,9 @@ public class TrafficCarsController : MonoBehaviour {
 		unUsedCarsS[carIndex].transform.position = traffPos;
 		
 		if (RoadGenerator.usedInters.Peek().hasLeft && !RoadGenerator.usedInters.Peek().hasRight) {
-			unUsedCarsS[carIndex].transform.rotation = Quaternion.Euler (0, correctAngle((int)Player.angleOfCar - 180), 0);
+			unUsedCarsS[carIndex].transform.rotation = Quaternion.Euler (0, correctAngle(Player.angleOfCar - 180), 0);
 		} else {
-			unUsedCarsS[carIndex].transform.rotation = Quaternion.Euler (0, correctAngle((int)Player.angleOfCar), 0);
+			unUsedCarsS[carIndex].transform.rotation = Quaternion.Euler (0, correctAngle(Player.angleOfCar), 0);
 		}
 		
 		unUsedCarsS[carIndex].inUse = true;
