@@ -246,7 +246,7 @@ public class Player : MonoBehaviour {
 		if(!waitForInput && !makeTurn && other.transform.name.Contains("Traffic")){
 
 			if(defines.policeActive){
-				GameObject obj = Instantiate(inGameRagdoll,m_transform.position,Quaternion.identity) as GameObject;
+				Instantiate(inGameRagdoll,m_transform.position,Quaternion.identity);
 				defines.rotateAroundRagdoll = true;
 				defines.mentainRotation = false;
 				defines.cameraRotation = false;
@@ -307,7 +307,7 @@ public class Player : MonoBehaviour {
 		if(!rotate){
 			// The average is multiplied by the axis sign, so the same device tilt steers the car
 			// the same way whichever direction it faces.
-			return switchAxis()*m_filterSum / (float)m_qSamples;
+			return switchAxis()*m_filterSum / m_qSamples;
 		} else
 		{
 			auxTiltFactor = minTiltFactor;
@@ -438,7 +438,7 @@ public class Player : MonoBehaviour {
 		setA = true;
 		waitForInput = false;
 		defines.hitBezierLimit = true;
-		beforeTurnTilt = (float)switchAxis()*movingAverageResult.x*30;
+		beforeTurnTilt = switchAxis()*movingAverageResult.x*30;
 	}
 	void scrapeSoundController(float pos){
 		// Exact equality works here because Update clamps the lateral position with Min/Max, which
@@ -556,13 +556,13 @@ public class Player : MonoBehaviour {
 		if(!noRotation){
 			// The lateral move is scaled by the current speed fraction, so steering is weaker
 			// while slowed down.
-			float mD = speed/maxSpeed;
+			float speedFraction = speed/maxSpeed;
 			// Each heading advances along its own world axis and clamps the lateral axis to the
 			// lane. Headings not listed leave the car still.
 			switch (angleOfCar) {
 				case 0:
 					m_x = m_x + movingDistance;
-					m_z = Mathf.Max(Mathf.Min(maxX, m_z - movingAverageResult.x * mD),minX);
+					m_z = Mathf.Max(Mathf.Min(maxX, m_z - movingAverageResult.x * speedFraction),minX);
 					scrapeSoundController(m_z);
 					m_dz = m_last_z - m_z;
 					m_last_z = m_z;
@@ -570,7 +570,7 @@ public class Player : MonoBehaviour {
 					break;
 				case 90:
 					m_z = m_z - movingDistance;
-					m_x = Mathf.Max(Mathf.Min(maxX, m_x - movingAverageResult.x * mD),minX);
+					m_x = Mathf.Max(Mathf.Min(maxX, m_x - movingAverageResult.x * speedFraction),minX);
 					scrapeSoundController(m_x);
 					m_dz = m_last_z - m_x;
 					m_last_z = m_x;
@@ -579,7 +579,7 @@ public class Player : MonoBehaviour {
 
 				case -270:
 					m_z = m_z - movingDistance;
-					m_x = Mathf.Max(Mathf.Min(maxX, m_x - movingAverageResult.x * mD),minX);
+					m_x = Mathf.Max(Mathf.Min(maxX, m_x - movingAverageResult.x * speedFraction),minX);
 					scrapeSoundController(m_x);
 					m_dz = m_last_z - m_x;
 					m_last_z = m_x;
@@ -587,7 +587,7 @@ public class Player : MonoBehaviour {
 					break;
 				case 180:
 					m_x = m_x - movingDistance;
-					m_z = Mathf.Max(Mathf.Min(maxX, m_z - movingAverageResult.x * mD),minX);
+					m_z = Mathf.Max(Mathf.Min(maxX, m_z - movingAverageResult.x * speedFraction),minX);
 					scrapeSoundController(m_z);
 					m_dz = m_last_z - m_z;
 					m_last_z = m_z;
@@ -595,7 +595,7 @@ public class Player : MonoBehaviour {
 					break;
 				case -180:
 					m_x = m_x - movingDistance;
-					m_z = Mathf.Max(Mathf.Min(maxX, m_z - movingAverageResult.x * mD),minX);
+					m_z = Mathf.Max(Mathf.Min(maxX, m_z - movingAverageResult.x * speedFraction),minX);
 					scrapeSoundController(m_z);
 					m_dz = m_last_z - m_z;
 					m_last_z = m_z;
@@ -603,7 +603,7 @@ public class Player : MonoBehaviour {
 					break;
 				case 270:
 					m_z = m_z + movingDistance;
-					m_x = Mathf.Max(Mathf.Min(maxX, m_x - movingAverageResult.x * mD),minX);
+					m_x = Mathf.Max(Mathf.Min(maxX, m_x - movingAverageResult.x * speedFraction),minX);
 					scrapeSoundController(m_x);
 					m_dz =  m_last_z - m_x;
 					m_last_z = m_x;
@@ -612,7 +612,7 @@ public class Player : MonoBehaviour {
 					
 				case -90:
 					m_z = m_z + movingDistance;
-					m_x = Mathf.Max(Mathf.Min(maxX, m_x - movingAverageResult.x * mD),minX);
+					m_x = Mathf.Max(Mathf.Min(maxX, m_x - movingAverageResult.x * speedFraction),minX);
 					scrapeSoundController(m_x);
 					m_dz =  m_last_z - m_x;
 					m_last_z = m_x;
