@@ -42,7 +42,7 @@ public class CRSpline : MonoBehaviour
         Vector3 prev = InterpCached(0);
         for (int i = 0; i <= numSections; i++)
         {
-            float t = (((float)i) / ((float)numSections));
+            float t = (float)i / numSections;
             Vector3 next = InterpCached(t);
             Debug.DrawLine(prev, next, Color.white);
             prev = next;
@@ -62,7 +62,7 @@ public class CRSpline : MonoBehaviour
         Vector3 prev = InterpCached(0);
         for (int i = 0; i <= numSections; i++)
         {
-            float t = (((float)i) / ((float)numSections));
+            float t = (float)i / numSections;
             Vector3 next = InterpCached(t);
             Gizmos.DrawLine(prev, next);
             prev = next;
@@ -85,7 +85,7 @@ public class CRSpline : MonoBehaviour
         for (int i = 0; i <= numSegments; i++)
         {
             // Samples run from 0 to 1, so the last one is the last waypoint.
-            float t = ((float)i) / ((float)numSegments);
+            float t = (float)i / numSegments;
             Vector3 val = Interp(t);
             cacheIx[i] = t;
             cacheVal[i] = val;

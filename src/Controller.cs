@@ -128,7 +128,7 @@ public class Controller : MonoBehaviour
 				if (initCarAngle < 0.1f)
 					initCarAngle = 0;
 			}
-			car.transform.rotation = Quaternion.Slerp(car.transform.rotation, Quaternion.Euler(0f, -90 + initCarAngle + angle * Mathf.Rad2Deg, 0), 30 * aux * Time.deltaTime);;
+			car.transform.rotation = Quaternion.Slerp(car.transform.rotation, Quaternion.Euler(0f, -90 + initCarAngle + angle * Mathf.Rad2Deg, 0), 30 * aux * Time.deltaTime);
 		}
 		if (position > exitPoint)
 		{

@@ -94,7 +94,7 @@ public class DrawTutorialScreen : MonoBehaviour
 	
 	void DrawTiltTutorial ()
 	{
-		GUI.Label (new Rect (((int)Screen.width >> 1) - 250 * sizeX, 20.0f * sizeY, 300.0f * sizeX, 100.0f * sizeY), string.Empty, tiltToSteerTheCarStyle);
+		GUI.Label (new Rect (Screen.width / 2 - 250 * sizeX, 20.0f * sizeY, 300.0f * sizeX, 100.0f * sizeY), string.Empty, tiltToSteerTheCarStyle);
 
 		angle += sign * rotationSpeed * Time.deltaTime;
 		if (angle > 50.0f && sign == 1.0f)
@@ -103,12 +103,12 @@ public class DrawTutorialScreen : MonoBehaviour
 			sign = 1.0f;
 			
 		GUIUtility.RotateAroundPivot(angle, pivotPoint);
-		GUI.DrawTexture (new Rect (((int)Screen.width >> 1) + 75 * sizeX, 20.0f * sizeY, 150.0f * sizeX, 150.0f * sizeY), iphoneTex);
+		GUI.DrawTexture (new Rect (Screen.width / 2 + 75 * sizeX, 20.0f * sizeY, 150.0f * sizeX, 150.0f * sizeY), iphoneTex);
 	}
 
 	void DrawGoodJob ()
 	{
-		GUI.Label (new Rect ((int)(Screen.width / 2) - 125 * sizeX, 40 * sizeY, 250 * sizeX, 75 * sizeY), string.Empty, greatJobStyle);
+		GUI.Label (new Rect (Screen.width / 2 - 125 * sizeX, 40 * sizeY, 250 * sizeX, 75 * sizeY), string.Empty, greatJobStyle);
 	}
 
 	void OnGUI ()
@@ -117,10 +117,10 @@ public class DrawTutorialScreen : MonoBehaviour
 			return;
 
 		if (showLetsRace && showLetsRaceTime + 3.0f > Time.time)
-			GUI.Label (new Rect ((int)(Screen.width / 2) - 150 * sizeX, 20 * sizeY, 300 * sizeX, 75 * sizeY), string.Empty, greatJobStyle);
+			GUI.Label (new Rect (Screen.width / 2 - 150 * sizeX, 20 * sizeY, 300 * sizeX, 75 * sizeY), string.Empty, greatJobStyle);
 		
 		if (showLetsRace && showLetsRaceTime + 6.0f > Time.time && showLetsRaceTime + 3.0f < Time.time)
-			GUI.Label (new Rect ((int)(Screen.width / 2) - 150 * sizeX, 20 * sizeY, 300 * sizeX, 75 * sizeY), string.Empty, letsRacenowStyle);
+			GUI.Label (new Rect (Screen.width / 2 - 150 * sizeX, 20 * sizeY, 300 * sizeX, 75 * sizeY), string.Empty, letsRacenowStyle);
 		
 		if (defines.showTiltTutorial == false && defines.showSwipeTutorial == false)
 			return;

@@ -7,8 +7,7 @@ public class InGameThrowRagdoll : MonoBehaviour
 
 	void Start ()
 	{
-		GameObject mainBoneGO = GameObject.Find ("Bip01");
-		mainBone = mainBoneGO.GetComponent<Rigidbody>();
+		mainBone = GameObject.Find ("Bip01").GetComponent<Rigidbody>();
 		transform.localPosition = new Vector3 (-0.7f, 8.5f, Random.Range (-1.5f, 1.5f));
 	
 		switch (Player.angleOfCar)

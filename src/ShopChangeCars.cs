@@ -39,11 +39,10 @@ public class ShopChangeCars:MonoBehaviour {
 		moveLeft = false;
 		moveRight = false;
 		rotationAngle = 80.0f;
-		defines.currentCarName = cars [index].transform.name.ToString ();
+		defines.currentCarName = cars [index].transform.name;
 	}
 	
 	void Update () {
-		TextMesh tm = gameObject.GetComponent ("TextMesh") as TextMesh;
 		if (defines.shopLeft == true) {
 			if (index > 0) {
 				moveLeft = true;
@@ -91,7 +90,7 @@ public class ShopChangeCars:MonoBehaviour {
 			cars[index].transform.position = new Vector3(0 , -1000 , 0);
 			index--;
 			cars[index].transform.position = presentationPoint.position;
-			defines.currentCarName = cars [index].transform.name.ToString ();
+			defines.currentCarName = cars [index].transform.name;
 			moveLeft = false;
 			notMoving = true;
 			defines.shopShowUI = true;
@@ -100,7 +99,7 @@ public class ShopChangeCars:MonoBehaviour {
 			cars[index].transform.position = new Vector3(0 , -1000 , 0);
 			index++;
 			cars[index].transform.position = presentationPoint.position;
-			defines.currentCarName = cars [index].transform.name.ToString ();
+			defines.currentCarName = cars [index].transform.name;
 			moveRight = false;
 			notMoving = true;
 			defines.shopShowUI = true;

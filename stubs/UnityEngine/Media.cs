@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, not the engine itself: audio that prints what plays, and blank
-// placeholders for textures, materials, shaders, lights, renderers and text meshes.
+// placeholders for textures, materials, shaders, lights and renderers.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -108,6 +108,4 @@ namespace UnityEngine
 	{
 		public float range = 10;
 	}
-
-	public class TextMesh : Component { }
 }

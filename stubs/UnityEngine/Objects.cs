@@ -122,7 +122,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() where T : class => components.FirstOrDefault(c => c.alive && c is T) as T;
-		public Component GetComponent(string type) => components.FirstOrDefault(c => c.alive && c.GetType().Name == type);
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
 		public Component AddComponent(Type type)
