@@ -19,7 +19,7 @@ public class ObjsScript : MonoBehaviour
 	private float initialHeight;
 	private bool animate;
 	private Quaternion initialRotation;
-	private System.Random number;
+	private System.Random random;
 	private Transform m_transform;
 	private float trajectoryHeight = 5.0f;
 
@@ -33,15 +33,15 @@ public class ObjsScript : MonoBehaviour
 		roadSize = defines.objsRoadSize;
 		animate = false;
 		initialLocalPosition = m_transform.localPosition;
-		number = new System.Random(UnityEngine.Random.Range(0, int.MaxValue));
-		x_rot = number.Next()%(maxRotationSpeed - minRotationSpeed)+ minRotationSpeed;
-		y_rot = number.Next()%(maxRotationSpeed - minRotationSpeed)+ minRotationSpeed;
-		z_rot = number.Next()%(maxRotationSpeed - minRotationSpeed)+ minRotationSpeed;
+		random = new System.Random(UnityEngine.Random.Range(0, int.MaxValue));
+		x_rot = random.Next()%(maxRotationSpeed - minRotationSpeed)+ minRotationSpeed;
+		y_rot = random.Next()%(maxRotationSpeed - minRotationSpeed)+ minRotationSpeed;
+		z_rot = random.Next()%(maxRotationSpeed - minRotationSpeed)+ minRotationSpeed;
 	}
 
 	float calcSystemRandom (float max) {
 
-		return number.Next()%max;
+		return random.Next()%max;
 	
 	}
 

@@ -29,13 +29,13 @@ public class AnimateTexture : MonoBehaviour
     private bool boostActive = false;
 
     private Transform m_transform;
-    private System.Random number;
+    private System.Random random;
     // Use this for initialization
     void Awake()
     {
         m_transform = transform;
         boostActive = false;
-        number = new System.Random();
+        random = new System.Random();
     }
 
     void Start()
@@ -63,7 +63,7 @@ public class AnimateTexture : MonoBehaviour
         renderer.material.mainTextureScale = new Vector2(1.0f / TilesX, 1.0f / TilesY);
         // The starting column falls between 0 and TilesX - 2, so TilesX must be at least 2 or the
         // modulo divides by zero.
-        startOffset = number.Next() % (TilesX - 1);
+        startOffset = random.Next() % (TilesX - 1);
         StopAllCoroutines();
         StartCoroutine(ChangeOffSet());
 
