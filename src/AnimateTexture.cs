@@ -20,10 +20,10 @@ public class AnimateTexture : MonoBehaviour
     /// <summary>
     /// Number of times the whole sheet plays per second.
     /// </summary>
-    private float AnimationCyclesPerSecond;		//	animationCyclesPerSecond
+    private float animationCyclesPerSecond;
 
-    private int TilesX;		//	tilesX
-    private int TilesY;		//	tilesY
+    private int tilesX;
+    private int tilesY;
 
     private int startOffset;
     private bool boostActive = false;
@@ -50,20 +50,20 @@ public class AnimateTexture : MonoBehaviour
         maxSize = defines.maxSize;
         finalSize = defines.finalSize;
 
-        AnimationCyclesPerSecond = defines.animationCyclesPerSecond;
+        animationCyclesPerSecond = defines.animationCyclesPerSecond;
 
-        TilesX = defines.tilesX;
-        TilesY = defines.tilesY;
+        tilesX = defines.tilesX;
+        tilesY = defines.tilesY;
     }
 
     void OnBecameVisible()
     {
-        // Shows one tile of the TilesX by TilesY sheet; a 4 by 2 sheet shows a quarter of the
+        // Shows one tile of the tilesX by tilesY sheet; a 4 by 2 sheet shows a quarter of the
         // width and half the height.
-        renderer.material.mainTextureScale = new Vector2(1.0f / TilesX, 1.0f / TilesY);
-        // The starting column falls between 0 and TilesX - 2, so TilesX must be at least 2 or the
+        renderer.material.mainTextureScale = new Vector2(1.0f / tilesX, 1.0f / tilesY);
+        // The starting column falls between 0 and tilesX - 2, so tilesX must be at least 2 or the
         // modulo divides by zero.
-        startOffset = random.Next() % (TilesX - 1);
+        startOffset = random.Next() % (tilesX - 1);
         StopAllCoroutines();
         StartCoroutine(ChangeOffSet());
 
@@ -109,19 +109,19 @@ public class AnimateTexture : MonoBehaviour
     IEnumerator ChangeOffSet()
     {
         // Rows are walked from the top row of the sheet down to row 0.
-        for (int i = TilesY - 1; i > -1; i--)
+        for (int i = tilesY - 1; i > -1; i--)
         {
-            for (int j = startOffset; j < TilesX; j++)
+            for (int j = startOffset; j < tilesX; j++)
             {
-                renderer.material.mainTextureOffset = new Vector2(1.0f / TilesX * j, 1.0f / TilesY * i);
+                renderer.material.mainTextureOffset = new Vector2(1.0f / tilesX * j, 1.0f / tilesY * i);
                 // Each tile is shown for one tile's share of a cycle; a 4 by 4 sheet at 2 cycles
                 // per second waits 1/32 s.
-                yield return new WaitForSeconds(1.0f / (TilesX * TilesY * AnimationCyclesPerSecond));
-                // After the last tile, setting i to TilesY makes the loop decrement restart at the
+                yield return new WaitForSeconds(1.0f / (tilesX * tilesY * animationCyclesPerSecond));
+                // After the last tile, setting i to tilesY makes the loop decrement restart at the
                 // top row, column 0, so it loops forever.
-                if (i == 0 && j == TilesX - 1)
+                if (i == 0 && j == tilesX - 1)
                 {
-                    i = TilesY;
+                    i = tilesY;
                     startOffset = 0;
                 }
             }
